@@ -222,9 +222,7 @@ namespace IxteTix
                 System.Drawing.Image logoImage = System.Drawing.Image.FromFile(logoPath);
 
                 float img_height_goal = 40;
-                // A failed parse writes 0 into img_height_goal instead of keeping 40, which gives
-                // a scale of 0 and a logo of zero height.
-                float.TryParse(Properties.Settings.Default.LogoSizeX4, out img_height_goal);
+                if (!float.TryParse(Properties.Settings.Default.LogoSizeX4, out img_height_goal)) img_height_goal = 40;
                 float scale_f = img_height_goal / logoImage.Height;
 
                 gc.DrawImage(logoImage, x, y, logoImage.Width * scale_f, (float)img_height_goal);
@@ -250,10 +248,9 @@ namespace IxteTix
 
             int drawRightCap = (int)(0.035 * e.Graphics.DpiX);
             // When the widest address line does not fit the space left of the right cap, the text
-            // is moved left; in this four-up form the shift counts line_end twice, unlike the
-            // two-up and one-up routines.
+            // is moved left so that its right edge stays put, as in the two-up and one-up routines.
             if (napis > line_end - drawRightCap) {
-                default_x -= ((int)napis - 2 * line_end + drawRightCap);
+                default_x -= ((int)napis - line_end + drawRightCap);
             }
 
             gc.DrawString(nal.NSL.Value, drawFont, new SolidBrush(System.Drawing.Color.Black), default_x, line_start);
@@ -281,7 +278,7 @@ namespace IxteTix
                 System.Drawing.Image logoImage = System.Drawing.Image.FromFile(logoPath);
 
                 float img_height_goal = 46;
-                float.TryParse(Properties.Settings.Default.LogoSizeX2, out img_height_goal);
+                if (!float.TryParse(Properties.Settings.Default.LogoSizeX2, out img_height_goal)) img_height_goal = 46;
                 float scale_f = img_height_goal / logoImage.Height;
 
                 gc.DrawImage(logoImage, x, y, logoImage.Width * scale_f, (float)img_height_goal);
@@ -332,7 +329,7 @@ namespace IxteTix
                 System.Drawing.Image logoImage = System.Drawing.Image.FromFile(logoPath);
 
                 float img_height_goal = 60;
-                float.TryParse(Properties.Settings.Default.LogoSizeX1, out img_height_goal);
+                if (!float.TryParse(Properties.Settings.Default.LogoSizeX1, out img_height_goal)) img_height_goal = 60;
                 float scale_f = img_height_goal / logoImage.Height;
 
                 gc.DrawImage(logoImage, x, y, logoImage.Width * scale_f, (float)img_height_goal);
@@ -739,17 +736,15 @@ namespace IxteTix
                 var result = dialog.ShowDialog();
                 if (result == System.Windows.Forms.DialogResult.OK && !string.IsNullOrWhiteSpace(dialog.SelectedPath))
                 {
-                    // The lists are cleared and reloaded from the stored path even when the dialog
-                    // is cancelled, so a cancel reloads the previous folder.
                     Properties.Settings.Default.TweakingEnvelopePath = dialog.SelectedPath;
+                    Properties.Settings.Default.Save();
+                    posiljatelji.Clear();
+                    prejemnikiA.Clear();
+                    prejemnikiB.Clear();
+
+                    this.LoadFromTweakingCom();
                 }
             }
-            Properties.Settings.Default.Save();
-            posiljatelji.Clear();
-            prejemnikiA.Clear();
-            prejemnikiB.Clear();
-
-            this.LoadFromTweakingCom();
         }
 
         private void cbPrejemnikiA_SelectionChanged(object sender, SelectionChangedEventArgs e)

@@ -226,6 +226,7 @@ namespace IxteTix
                 float scale_f = img_height_goal / logoImage.Height;
 
                 gc.DrawImage(logoImage, x, y, logoImage.Width * scale_f, (float)img_height_goal);
+                logoImage.Dispose();
                 img_height += (int)img_height_goal;
 
             }
@@ -282,6 +283,7 @@ namespace IxteTix
                 float scale_f = img_height_goal / logoImage.Height;
 
                 gc.DrawImage(logoImage, x, y, logoImage.Width * scale_f, (float)img_height_goal);
+                logoImage.Dispose();
                 img_height += (int)img_height_goal;
 
             }
@@ -333,6 +335,7 @@ namespace IxteTix
                 float scale_f = img_height_goal / logoImage.Height;
 
                 gc.DrawImage(logoImage, x, y, logoImage.Width * scale_f, (float)img_height_goal);
+                logoImage.Dispose();
                 img_height += (int)img_height_goal;
 
             }
@@ -525,12 +528,15 @@ namespace IxteTix
             var serializer = new XmlSerializer(typeof(ObservableCollection<Address>));
             TextWriter writeFileStream = new StreamWriter(this.sender_file);
             serializer.Serialize(writeFileStream, this.posiljatelji);
+            writeFileStream.Close();
 
             writeFileStream = new StreamWriter(this.groupA_file);
             serializer.Serialize(writeFileStream, this.prejemnikiA);
+            writeFileStream.Close();
 
             writeFileStream = new StreamWriter(this.groupB_file);
             serializer.Serialize(writeFileStream, this.prejemnikiB);
+            writeFileStream.Close();
         }
 
         [Serializable]
@@ -836,7 +842,7 @@ namespace IxteTix
                     string name = "N/A";
                     // With no group entry chosen, the first line of the typed address names the
                     // sticker, or "N/A" if that line is blank.
-                    string line = this.tb2.GetLineText(0);
+                    string line = this.tb2.GetLineText(0).TrimEnd('\r', '\n');
                     if (line.Length > 0) name = line;
                     else name = "N/A";
                     nal.NSL = new Address(name, this.tb2.Text);
@@ -920,14 +926,17 @@ namespace IxteTix
             if (result == true) {
                 string scrPath = dlg.FileName;
                 // The chosen logo is copied into the app data folder, overwriting a file of the
-                // same name, so the setting points at that copy; a failed copy leaves the setting
-                // unchanged.
+                // same name, so the setting points at that copy; a file already there is used as it
+                // is, and a failed copy is reported and leaves the setting unchanged.
                 string newPath = Path.Combine(this.sfolder, Path.GetFileName(scrPath) );
                 try {
-                    File.Copy(scrPath, newPath, true);
+                    if (!string.Equals(Path.GetFullPath(scrPath), Path.GetFullPath(newPath), StringComparison.OrdinalIgnoreCase))
+                        File.Copy(scrPath, newPath, true);
                     Properties.Settings.Default.LogoImage = newPath;
                 }
-                catch { }
+                catch (Exception ex) {
+                    WMessageBox.Show(ex.Message, "Logo", System.Windows.Forms.MessageBoxButtons.OK, System.Windows.Forms.MessageBoxIcon.Error);
+                }
             }
     
         }

@@ -71,8 +71,8 @@ namespace IxteTix
             RadioButton[] gumbi = { rb_1, rb_2, rb_4 };
             ItemsControl[] postav = { graf_post1, graf_post2, graf_post4 };
             // The stored index picks both the radio button and the preview grid from arrays
-            // ordered One, Two, Four, so it must match the enum order; RadioButton_Click writes 0,
-            // 1 and 2 for the same layouts.
+            // ordered One, Two, Four, so it must match the enum order; RadioButton_Click stores the
+            // enum value of the layout it picks.
             postavitev = (POSTAVITEV)Properties.Settings.Default.ZadnjaPostavitev;
             gumbi[(int)postavitev].IsChecked = true;
             postav[(int)postavitev].Visibility = Visibility.Visible;
@@ -873,21 +873,21 @@ namespace IxteTix
                 this.graf_post1.Visibility = System.Windows.Visibility.Hidden;
                 this.graf_post2.Visibility = System.Windows.Visibility.Hidden;
                 this.graf_post4.Visibility = System.Windows.Visibility.Visible;
-                Properties.Settings.Default.ZadnjaPostavitev = 2;
+                Properties.Settings.Default.ZadnjaPostavitev = (int)POSTAVITEV.Four;
             }
             else if ((RadioButton)e.Source == this.rb_2) {
                 postavitev = POSTAVITEV.Two;
                 this.graf_post1.Visibility = System.Windows.Visibility.Hidden;
                 this.graf_post4.Visibility = System.Windows.Visibility.Hidden;
                 this.graf_post2.Visibility = System.Windows.Visibility.Visible;
-                Properties.Settings.Default.ZadnjaPostavitev = 1;
+                Properties.Settings.Default.ZadnjaPostavitev = (int)POSTAVITEV.Two;
             }
             else if ((RadioButton)e.Source == this.rb_1) {
                 postavitev = POSTAVITEV.One;
                 this.graf_post4.Visibility = System.Windows.Visibility.Hidden;
                 this.graf_post2.Visibility = System.Windows.Visibility.Hidden;
                 this.graf_post1.Visibility = System.Windows.Visibility.Visible;
-                Properties.Settings.Default.ZadnjaPostavitev = 0;
+                Properties.Settings.Default.ZadnjaPostavitev = (int)POSTAVITEV.One;
             }
 
         }

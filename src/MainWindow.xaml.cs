@@ -148,18 +148,18 @@ namespace IxteTix
                     switch (nal.Num) {
                         case 1:
                             x = grd_x;
-                            y = grd_y + (int)e.PageBounds.Height / 2;
+                            y = grd_y + e.PageBounds.Height / 2;
                             break;
                         case 2:
                             x = grd_x;
                             y = grd_y;
                             break;
                         case 3:
-                            x = grd_x + (int)e.PageBounds.Width / 2;
-                            y = grd_y + (int)e.PageBounds.Height / 2;
+                            x = grd_x + e.PageBounds.Width / 2;
+                            y = grd_y + e.PageBounds.Height / 2;
                             break;
                         case 4:
-                            x = grd_x + (int)e.PageBounds.Width / 2;
+                            x = grd_x + e.PageBounds.Width / 2;
                             y = grd_y;
                             break;
                     }
@@ -181,7 +181,7 @@ namespace IxteTix
                             break;
                         case 2:
                             x = grd_x;
-                            y = grd_y + (int)e.PageBounds.Height / 2;
+                            y = grd_y + e.PageBounds.Height / 2;
                             break;
                     }
 
@@ -225,7 +225,7 @@ namespace IxteTix
                 if (!float.TryParse(Properties.Settings.Default.LogoSizeX4, out img_height_goal)) img_height_goal = 40;
                 float scale_f = img_height_goal / logoImage.Height;
 
-                gc.DrawImage(logoImage, x, y, logoImage.Width * scale_f, (float)img_height_goal);
+                gc.DrawImage(logoImage, x, y, logoImage.Width * scale_f, img_height_goal);
                 logoImage.Dispose();
                 img_height += (int)img_height_goal;
 
@@ -257,10 +257,9 @@ namespace IxteTix
             gc.DrawString(nal.NSL.Value, drawFont, new SolidBrush(System.Drawing.Color.Black), default_x, line_start);
 
             int napomba_start = y + (int)(0.590 * e.Graphics.DpiY);
-            int x_napomba = x;
             int fnt_napomba = 8;
             if (!int.TryParse(Properties.Settings.Default.FontSizeBottomX4, out fnt_napomba)) fnt_napomba = 8;
-            gc.DrawString(nal.Opomba, new Font("Lucida Sans Unicode", fnt_napomba, System.Drawing.FontStyle.Italic), new SolidBrush(System.Drawing.Color.Black), x_napomba, napomba_start);
+            gc.DrawString(nal.Opomba, new Font("Lucida Sans Unicode", fnt_napomba, System.Drawing.FontStyle.Italic), new SolidBrush(System.Drawing.Color.Black), x, napomba_start);
 
         }
 
@@ -282,7 +281,7 @@ namespace IxteTix
                 if (!float.TryParse(Properties.Settings.Default.LogoSizeX2, out img_height_goal)) img_height_goal = 46;
                 float scale_f = img_height_goal / logoImage.Height;
 
-                gc.DrawImage(logoImage, x, y, logoImage.Width * scale_f, (float)img_height_goal);
+                gc.DrawImage(logoImage, x, y, logoImage.Width * scale_f, img_height_goal);
                 logoImage.Dispose();
                 img_height += (int)img_height_goal;
 
@@ -311,10 +310,9 @@ namespace IxteTix
 
 
             int napomba_start = y + (int)(0.89 * e.Graphics.DpiY);
-            int x_napomba = x;
             int fnt_napomba = 8;
             if (!int.TryParse(Properties.Settings.Default.FontSizeBottomX2, out fnt_napomba)) fnt_napomba = 8;
-            gc.DrawString(nal.Opomba, new Font("Lucida Sans Unicode", fnt_napomba, System.Drawing.FontStyle.Italic), new SolidBrush(System.Drawing.Color.Black), x_napomba, napomba_start);
+            gc.DrawString(nal.Opomba, new Font("Lucida Sans Unicode", fnt_napomba, System.Drawing.FontStyle.Italic), new SolidBrush(System.Drawing.Color.Black), x, napomba_start);
         }
 
         private void izrisiEnoNalepkoX1(Nalepka nal, PrintPageEventArgs e, int x, int y)
@@ -334,7 +332,7 @@ namespace IxteTix
                 if (!float.TryParse(Properties.Settings.Default.LogoSizeX1, out img_height_goal)) img_height_goal = 60;
                 float scale_f = img_height_goal / logoImage.Height;
 
-                gc.DrawImage(logoImage, x, y, logoImage.Width * scale_f, (float)img_height_goal);
+                gc.DrawImage(logoImage, x, y, logoImage.Width * scale_f, img_height_goal);
                 logoImage.Dispose();
                 img_height += (int)img_height_goal;
 
@@ -361,10 +359,9 @@ namespace IxteTix
 
 
             int napomba_start = y + (int)(1.25 * e.Graphics.DpiY);
-            int x_napomba = x;
             int fnt_napomba = 8;
             if (!int.TryParse(Properties.Settings.Default.FontSizeBottomX1, out fnt_napomba)) fnt_napomba = 8;
-            gc.DrawString(nal.Opomba, new Font("Lucida Sans Unicode", fnt_napomba, System.Drawing.FontStyle.Italic), new SolidBrush(System.Drawing.Color.Black), x_napomba, napomba_start);
+            gc.DrawString(nal.Opomba, new Font("Lucida Sans Unicode", fnt_napomba, System.Drawing.FontStyle.Italic), new SolidBrush(System.Drawing.Color.Black), x, napomba_start);
         }
 
         /// <summary>
@@ -414,20 +411,16 @@ namespace IxteTix
                 // Environment.NewLine when the widest line is measured.
                 value = System.Text.RegularExpressions.Regex.Replace(value, @"(\r\n\n){1,}", Environment.NewLine);
 
-                Address na;
                 switch (tip)
                 {
                     case TipNaslova.NaslPosiljatelj:
-                        na = new Address(desc, value);
-                        posiljatelji.Add(na);
+                        posiljatelji.Add(new Address(desc, value));
                         break;
                     case TipNaslova.NaslPrejemnikA:
-                        na = new Address(desc, value);
-                        prejemnikiA.Add(na);
+                        prejemnikiA.Add(new Address(desc, value));
                         break;
                     case TipNaslova.NaslPrejemnikB:
-                        na = new Address(desc, value);
-                        prejemnikiB.Add(na);
+                        prejemnikiB.Add(new Address(desc, value));
                         break;
                 }
             }
@@ -587,9 +580,8 @@ namespace IxteTix
             /// </summary>
             public int CompareTo(object o)
             {
-                Address a1 = this;
                 Address a2 = (Address)o;
-                return String.Compare(a1.Desc, a2.Desc);
+                return String.Compare(this.Desc, a2.Desc);
             }
 
             [field: NonSerialized]
@@ -868,21 +860,21 @@ namespace IxteTix
 
         private void RadioButton_Click(object sender, RoutedEventArgs e)
         {
-            if ((RadioButton)e.Source == this.rb_4) {
+            if (e.Source == this.rb_4) {
                 postavitev = POSTAVITEV.Four;
                 this.graf_post1.Visibility = System.Windows.Visibility.Hidden;
                 this.graf_post2.Visibility = System.Windows.Visibility.Hidden;
                 this.graf_post4.Visibility = System.Windows.Visibility.Visible;
                 Properties.Settings.Default.ZadnjaPostavitev = (int)POSTAVITEV.Four;
             }
-            else if ((RadioButton)e.Source == this.rb_2) {
+            else if (e.Source == this.rb_2) {
                 postavitev = POSTAVITEV.Two;
                 this.graf_post1.Visibility = System.Windows.Visibility.Hidden;
                 this.graf_post4.Visibility = System.Windows.Visibility.Hidden;
                 this.graf_post2.Visibility = System.Windows.Visibility.Visible;
                 Properties.Settings.Default.ZadnjaPostavitev = (int)POSTAVITEV.Two;
             }
-            else if ((RadioButton)e.Source == this.rb_1) {
+            else if (e.Source == this.rb_1) {
                 postavitev = POSTAVITEV.One;
                 this.graf_post4.Visibility = System.Windows.Visibility.Hidden;
                 this.graf_post2.Visibility = System.Windows.Visibility.Hidden;

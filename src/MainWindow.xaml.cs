@@ -99,25 +99,25 @@ namespace IxteTix
 
         private void natisniNalepke()
         {
-            System.Windows.Forms.PrintDialog booklet = new System.Windows.Forms.PrintDialog();
+            System.Windows.Forms.PrintDialog printDialog = new System.Windows.Forms.PrintDialog();
             pdoc = new PrintDocument();
             PrinterSettings settings = new PrinterSettings();
             // PaperSize takes hundredths of an inch, so 830 by 1170 is about 8.3 by 11.7 inches,
             // close to A4; the later lines swap height and width on the document's own paper size.
             PaperSize ps = new PaperSize("Custom", 830, 1170);
-            booklet.Document = pdoc;
-            booklet.Document.DefaultPageSettings.PaperSize = ps;
+            printDialog.Document = pdoc;
+            printDialog.Document.DefaultPageSettings.PaperSize = ps;
             // Four-up and one-up print landscape and two-up prints portrait, which the offsets in
             // the drawing routines take into account.
             if (postavitev == POSTAVITEV.Four || postavitev == POSTAVITEV.One)
-                booklet.Document.DefaultPageSettings.Landscape = true;
+                printDialog.Document.DefaultPageSettings.Landscape = true;
             else
-                booklet.Document.DefaultPageSettings.Landscape = false;
+                printDialog.Document.DefaultPageSettings.Landscape = false;
             pdoc.DefaultPageSettings.PaperSize.Height = 830;
             pdoc.DefaultPageSettings.PaperSize.Width = 1170;
 
             pdoc.PrintPage += new PrintPageEventHandler(pdoc_PrintPage);
-            if (booklet.ShowDialog() == System.Windows.Forms.DialogResult.OK) {
+            if (printDialog.ShowDialog() == System.Windows.Forms.DialogResult.OK) {
                 System.Windows.Forms.PrintPreviewDialog ppd = new System.Windows.Forms.PrintPreviewDialog() {
                     Name = "Print preview",
                     Document = pdoc,
@@ -699,29 +699,29 @@ namespace IxteTix
         private void LoadFromTweakingCom()
         {
 
-            string naslovnik_path = Path.Combine(Properties.Settings.Default.TweakingEnvelopePath, "AddressBook", "Return");
-            if (Directory.Exists(naslovnik_path))
-                this.naloziNaslove(naslovnik_path, TipNaslova.NaslPosiljatelj);
+            string posiljatelj_path = Path.Combine(Properties.Settings.Default.TweakingEnvelopePath, "AddressBook", "Return");
+            if (Directory.Exists(posiljatelj_path))
+                this.naloziNaslove(posiljatelj_path, TipNaslova.NaslPosiljatelj);
 
             string prejemnik_path = Path.Combine(Properties.Settings.Default.TweakingEnvelopePath, "AddressBook", "Delivery");
-            int cnt_skipp = 0;
+            int cnt_groups = 0;
             if (Directory.Exists(prejemnik_path)) {                
                 // Only the first two subfolders are used: the first fills group A and the second
                 // group B, and each subfolder name becomes that group's name and placeholder.
                 foreach (string subfolder in Directory.EnumerateDirectories(prejemnik_path)) {
                     string desc = Path.GetFileName(subfolder);
-                    if (cnt_skipp == 0) {
+                    if (cnt_groups == 0) {
                         Properties.Settings.Default.GroupNameA = desc;
                         this.prejemnikiA.Add(new Address(desc, ""));
                         this.naloziNaslove(subfolder, TipNaslova.NaslPrejemnikA);
                     }
-                    if (cnt_skipp == 1) {
+                    if (cnt_groups == 1) {
                         Properties.Settings.Default.GroupNameB = desc;
                         this.prejemnikiB.Add(new Address(desc, ""));
                         this.naloziNaslove(subfolder, TipNaslova.NaslPrejemnikB);
                     }
-                    ++cnt_skipp;
-                    if (cnt_skipp == 2)
+                    ++cnt_groups;
+                    if (cnt_groups == 2)
                         break;
                 }
             }
@@ -916,14 +916,14 @@ namespace IxteTix
 
             var result = dlg.ShowDialog();
             if (result == true) {
-                string scrPath = dlg.FileName;
+                string srcPath = dlg.FileName;
                 // The chosen logo is copied into the app data folder, overwriting a file of the
                 // same name, so the setting points at that copy; a file already there is used as it
                 // is, and a failed copy is reported and leaves the setting unchanged.
-                string newPath = Path.Combine(this.sfolder, Path.GetFileName(scrPath) );
+                string newPath = Path.Combine(this.sfolder, Path.GetFileName(srcPath) );
                 try {
-                    if (!string.Equals(Path.GetFullPath(scrPath), Path.GetFullPath(newPath), StringComparison.OrdinalIgnoreCase))
-                        File.Copy(scrPath, newPath, true);
+                    if (!string.Equals(Path.GetFullPath(srcPath), Path.GetFullPath(newPath), StringComparison.OrdinalIgnoreCase))
+                        File.Copy(srcPath, newPath, true);
                     Properties.Settings.Default.LogoImage = newPath;
                 }
                 catch (Exception ex) {
